@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-
 namespace UnityEngine;
 
 public class Object
@@ -55,7 +54,7 @@ public class Object
     public static implicit operator bool(Object obj) => !ReferenceEquals(obj, null) && !obj.destroyed;
     public static bool operator ==(Object a, Object b) => a ? ReferenceEquals(a, b) : !b;
     public static bool operator !=(Object a, Object b) => !(a == b);
-    }
+}
 
 public class GameObject : Object
 {
