@@ -17,7 +17,7 @@ public class Object
     internal bool destroyed;
 
     /// <summary>
-    /// Destroys a component, or an object with its components and children, at once.
+    /// Destroys an object with its components and children, at once.
     /// </summary>
     public static void Destroy(Object obj)
     {
@@ -34,7 +34,6 @@ public class Object
             }
             foreach (var child in go.transform.children.ToArray()) Destroy(child.gameObject);
         }
-        else if (obj is Component component) component.gameObject.components.Remove(component);
     }
 
     public static void DontDestroyOnLoad(Object target)
@@ -156,16 +155,14 @@ public class Coroutine
 {
     internal IEnumerator routine;
     float until;
-    bool realtime;
 
     /// <summary>
     /// Resumes the routine once its wait is over; false when it has ended.
     /// </summary>
     internal bool Step()
     {
-        if ((realtime ? Time.realtimeSinceStartup : Time.time) < until) return true;
+        if ((routine.Current is WaitForSecondsRealtime ? Time.realtimeSinceStartup : Time.time) < until) return true;
         if (!routine.MoveNext()) return false;
-        realtime = routine.Current is WaitForSecondsRealtime;
         until = routine.Current is WaitForSeconds wait ? Time.time + wait.seconds
             : routine.Current is WaitForSecondsRealtime real ? Time.realtimeSinceStartup + real.seconds : 0;
         return true;
