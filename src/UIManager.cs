@@ -189,10 +189,10 @@ public class UIManager : MonoBehaviour
         over_centeredRewardedRestartBtn.SetActive(false);
 
         // With a video ready, only the rewarded retry shows at first and the plain restart follows
-        // 3 seconds later; with none, neither button is switched on here.
+        // 3 seconds later; with none, the plain restart shows at once.
         var rvReady = MyAD.IsVideoReady("level_fail_mfzs");
         over_rewardedRestartBtn.SetActive(rvReady);
-        over_restartBtn.SetActive(false);
+        over_restartBtn.SetActive(!rvReady);
         if (rvReady)
         {
             DOVirtual.DelayedCall(3f, () => { over_restartBtn.SetActive(true); });
@@ -264,9 +264,10 @@ public class UIManager : MonoBehaviour
     public void SetEnemyWidget(string name, int flag)
     {
         play_enemyNick.text = name;
-        // flag is clamped to 4, yet every enemy flag is only turned off here.
+        // Only the given flag shows; flag is clamped to 4.
         if (flag > 4) flag = 4;
         for (int i = 0; i < play_enemyFlags.Length; i++) play_enemyFlags[i].SetActive(false);
+        play_enemyFlags[flag].SetActive(true);
     }
 
     public void OnStartFight()

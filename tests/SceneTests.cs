@@ -98,7 +98,7 @@ public class SceneTests
 
         ui.SetEnemyWidget("Rival", 9);
         Assert.Equal("Rival", Find("GameplayLayer/play_enemyNick").GetComponent<Text>().text);
-        for (int i = 0; i < 5; i++) Assert.False(On($"GameplayLayer/play_enemyFlags/{i}"));
+        for (int i = 0; i < 5; i++) Assert.Equal(i == 4, On($"GameplayLayer/play_enemyFlags/{i}"));
     }
 
     [Fact]
@@ -136,9 +136,10 @@ public class SceneTests
         Host.Run(2.1f);
         Assert.True(On("GameoverLayer"));
         Assert.Equal(videoReady, On("GameoverLayer/over_rewardedRestartBtn"));
-        Assert.False(On("GameoverLayer/over_restartBtn") || On("GameoverLayer/over_centeredRestartBtn"));
+        Assert.Equal(!videoReady, On("GameoverLayer/over_restartBtn"));
+        Assert.False(On("GameoverLayer/over_centeredRestartBtn"));
         Host.Run(3.2f);
-        Assert.Equal(videoReady, On("GameoverLayer/over_restartBtn"));
+        Assert.True(On("GameoverLayer/over_restartBtn"));
     }
 
     [Fact]
