@@ -178,10 +178,10 @@ public class UIManager : MonoBehaviour
 
     public void OnLose()
     {
-        StartCoroutine(WaintAndShowLose());
+        StartCoroutine(WaitAndShowLose());
     }
 
-    System.Collections.IEnumerator WaintAndShowLose()
+    System.Collections.IEnumerator WaitAndShowLose()
     {
         yield return new WaitForSeconds(2f);
         GameoverLayer.SetActive(true);
